@@ -124,7 +124,9 @@ public class JobTests
         Scene s = Play.New(hintsDone: true);
         GameObject.Find("box1").transform.position = new Vector3(0, 15, -5);
         GameObject.Find("barrrel2").transform.position = new Vector3(30, 15, -5);
+        GameObject.Find("box4").transform.position = new Vector3(0, 15, 5);
         s.Frame();
+        Assert.NotNull(GameObject.Find("box4"));
         Assert.Equal("15", s.Text("bullets_count"));
         Assert.Null(GameObject.Find("box1"));
         Assert.NotNull(GameObject.Find("box15"));

@@ -285,6 +285,7 @@ namespace UnityEngine
             if (go == null)
             {
                 o.destroyed = true;
+                (o as Component).gameObject.components.Remove(o as Component);
                 return;
             }
             foreach (Transform t in go.transform.GetComponentsInChildren<Transform>(true))

@@ -1,6 +1,7 @@
 // Stand-in for the game engine's (UnityEngine) math types: vectors, quaternions, rects, colours
 // and Random, with the engine's conventions (Euler order z, x, y; Random.Range excludes max).
 using System;
+using System.Globalization;
 
 namespace UnityEngine
 {
@@ -17,7 +18,10 @@ namespace UnityEngine
         public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public override string ToString() { return "(" + x.ToString("0.##") + ", " + y.ToString("0.##") + ")"; }
+        public override string ToString()
+        {
+            return "(" + x.ToString("0.##", CultureInfo.InvariantCulture) + ", " + y.ToString("0.##", CultureInfo.InvariantCulture) + ")";
+        }
     }
 
     public struct Vector3
@@ -33,7 +37,8 @@ namespace UnityEngine
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
         public override string ToString()
         {
-            return "(" + x.ToString("0.##") + ", " + y.ToString("0.##") + ", " + z.ToString("0.##") + ")";
+            return "(" + x.ToString("0.##", CultureInfo.InvariantCulture) + ", " + y.ToString("0.##", CultureInfo.InvariantCulture)
+                + ", " + z.ToString("0.##", CultureInfo.InvariantCulture) + ")";
         }
     }
 

@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
@@ -12,6 +14,10 @@ using Xunit;
 /// <summary>Loads the start's scene with the game's static state as at a first launch.</summary>
 static class Play
 {
+    /// <summary>The tests read the English texts whatever the machine's locale; the Russian test sets its own.</summary>
+    [ModuleInitializer]
+    internal static void English() { CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.InvariantCulture; }
+
     public static Scene New(bool play = true, bool hintsDone = false, SeeAlsoButton button = null)
     {
         MainController.allFuel = 200;

@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
@@ -45,6 +46,12 @@ public class JobTests
         Assert.False(s.screens.startScreen.activeSelf);
         Assert.Equal(new[] { 5, 5, 5, 1000 }, new[] { "target", "box", "barrrel", "object" }.Select(p => Count(s, p)));
         Assert.Equal(15, Dots(s).Length);
+        // Each spawn lies 200..1000 from the tank on x and on z, on either side, moved 10 further per earlier spawn.
+        Vector3[] offsets = s.screens.gameScreen.transform.GetComponentsInChildren<Transform>(false).Where(t => Regex.IsMatch(t.gameObject.name, @"^(target|box|barrrel)\d+$"))
+            .Select(t => t.position - s.mainCamera.transform.position - new Vector3(1, 0, 1) * 10 * int.Parse(Regex.Match(t.gameObject.name, @"\d+").Value)).ToArray();
+        Assert.All(offsets, o => { Assert.InRange(Mathf.Abs(o.x), 200, 1000); Assert.InRange(Mathf.Abs(o.z), 200, 1000); });
+        Assert.Contains(offsets, o => o.x < 0);
+        Assert.Contains(offsets, o => o.z < 0);
         Assert.Equal("Start engine!", Hint(s));
         Assert.Equal(s.Get("engineoff").transform.GetSiblingIndex() - 1, s.screens.tutorialMenu.transform.GetSiblingIndex());
         Assert.Same(s.cabin.transform, s.screens.tutorialMenu.transform.parent);

@@ -286,10 +286,8 @@ public class MainController : MonoBehaviour {
         Vector3 pos = mainCam.transform.position;
         int x = UnityEngine.Random.Range(-positionLimit, positionLimit);
         int z = UnityEngine.Random.Range(-positionLimit, positionLimit);
-        x = x < 0 ? Mathf.Clamp(x, -positionLimit, -positionMinLimit) : x;
-        x = x < 0 ? x : Mathf.Clamp(x, positionMinLimit, positionLimit);
-        z = z < 0 ? Mathf.Clamp(z, -positionLimit, -positionMinLimit) : z;
-        z = z < 0 ? z : Mathf.Clamp(z, positionMinLimit, positionLimit);
+        x = x < 0 ? Mathf.Clamp(x, -positionLimit, -positionMinLimit) : Mathf.Clamp(x, positionMinLimit, positionLimit);
+        z = z < 0 ? Mathf.Clamp(z, -positionLimit, -positionMinLimit) : Mathf.Clamp(z, positionMinLimit, positionLimit);
         // Adding Count * 10 moves each new spawn a further 10 units on x and z.
         pos.x += x + (allTargets.Count * 10);
         pos.z += z + (allTargets.Count * 10);
@@ -354,10 +352,8 @@ public class MainController : MonoBehaviour {
         Vector3 pos = mainCam.transform.position;
         int x = UnityEngine.Random.Range(-positionLimit, positionLimit);
         int z = UnityEngine.Random.Range(-positionLimit, positionLimit);
-        x = x < 0 ? Mathf.Clamp(x, -positionLimit, -positionMinLimit) : x;
-        x = x < 0 ? x : Mathf.Clamp(x, positionMinLimit, positionLimit);
-        z = z < 0 ? Mathf.Clamp(z, -positionLimit, -positionMinLimit) : z;
-        z = z < 0 ? z : Mathf.Clamp(z, positionMinLimit, positionLimit);
+        x = x < 0 ? Mathf.Clamp(x, -positionLimit, -positionMinLimit) : Mathf.Clamp(x, positionMinLimit, positionLimit);
+        z = z < 0 ? Mathf.Clamp(z, -positionLimit, -positionMinLimit) : Mathf.Clamp(z, positionMinLimit, positionLimit);
         pos.x += x + (allBarrels.Count * 10);
         pos.z += z + (allBarrels.Count * 10);
         pos.y += 5.0f;
@@ -388,10 +384,8 @@ public class MainController : MonoBehaviour {
         Vector3 pos = mainCam.transform.position;
         int x = UnityEngine.Random.Range(-positionLimit, positionLimit);
         int z = UnityEngine.Random.Range(-positionLimit, positionLimit);
-        x = x < 0 ? Mathf.Clamp(x, -positionLimit, -positionMinLimit) : x;
-        x = x < 0 ? x : Mathf.Clamp(x, positionMinLimit, positionLimit);
-        z = z < 0 ? Mathf.Clamp(z, -positionLimit, -positionMinLimit) : z;
-        z = z < 0 ? z : Mathf.Clamp(z, positionMinLimit, positionLimit);
+        x = x < 0 ? Mathf.Clamp(x, -positionLimit, -positionMinLimit) : Mathf.Clamp(x, positionMinLimit, positionLimit);
+        z = z < 0 ? Mathf.Clamp(z, -positionLimit, -positionMinLimit) : Mathf.Clamp(z, positionMinLimit, positionLimit);
         pos.x += x + (allBoxes.Count * 10);
         pos.z += z + (allBoxes.Count * 10);
         pos.y += 5.0f;

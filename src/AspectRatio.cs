@@ -10,7 +10,7 @@ public static class AspectRatio
     public static Vector2 GetAspectRatio(int x, int y)
     {
 
-        float val = (float)x / (float)y;
+        float val = (float)x / y;
         int tol = 0;
 
         // The two-decimal rounding lets near-whole products count as exact, so odd resolutions
@@ -24,7 +24,7 @@ public static class AspectRatio
             }
         }
 
-        return new Vector2((float)System.Math.Round(val * tol, 2), (float)tol);
+        return new Vector2((float)System.Math.Round(val * tol, 2), tol);
     }
 
     /// <summary>
@@ -45,7 +45,7 @@ public static class AspectRatio
             }
         }
 
-        return new Vector2((float)System.Math.Round(val * tol, 2), (float)tol);
+        return new Vector2((float)System.Math.Round(val * tol, 2), tol);
     }
 
     /// <summary>
@@ -54,7 +54,7 @@ public static class AspectRatio
     public static Vector2 GetAspectRatio(int x, int y, bool debug)
     {
 
-        float val = (float)x / (float)y;
+        float val = (float)x / y;
         int tol = 0;
 
         while (true)
@@ -71,7 +71,7 @@ public static class AspectRatio
             Debug.Log("Aspect ratio is " + val * tol + ":" + tol + " (Resolution: " + x + "x" + y + ")");
         }
 
-        return new Vector2((float)System.Math.Round(val * tol, 2), (float)tol);
+        return new Vector2((float)System.Math.Round(val * tol, 2), tol);
     }
 
     public static Vector2 GetAspectRatio(Vector2 xy, bool debug)
@@ -94,7 +94,7 @@ public static class AspectRatio
             Debug.Log("Aspect ratio is " + val * tol + ":" + tol + " (Resolution: " + xy.x + "x" + xy.y + ")");
         }
 
-        return new Vector2((float)System.Math.Round(val * tol, 2), (float)tol);
+        return new Vector2((float)System.Math.Round(val * tol, 2), tol);
     }
 
 }

@@ -35,8 +35,7 @@ public class Bullet : MonoBehaviour
 
         if (!startDestroy)
         {
-            var clone =
-                Instantiate(explosion, col.gameObject.transform.position, default(Quaternion));
+            Instantiate(explosion, col.gameObject.transform.position, default(Quaternion));
             startDestroy = true;
             StartCoroutine(destroyTarget(1.5f));
         }

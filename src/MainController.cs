@@ -329,8 +329,7 @@ public class MainController : MonoBehaviour {
             block.GetComponent<BoxCollider>().size.y * 10,
             block.GetComponent<BoxCollider>().size.z * 10);
         allTargets.Add(block);
-        Vector3 temp = new Vector3(0.0f, 0.0f, 0.0f);
-        GameObject point = Instantiate(newPoint, temp, Quaternion.identity);
+        GameObject point = Instantiate(newPoint, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
         point.transform.SetParent(radar_points.transform);
         point.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
         point.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width * 0.03f, Screen.width * 0.03f);
@@ -362,8 +361,7 @@ public class MainController : MonoBehaviour {
         point.transform.localScale = new Vector3(10.0f, 5.0f, 10.0f);
         point.name = "barrrel" + allBarrels.Count;
         allBarrels.Add(point);
-        Vector3 temp = new Vector3(0.0f, 0.0f, 0.0f);
-        GameObject pointPrefab = Instantiate(newPoint, temp, Quaternion.identity);
+        GameObject pointPrefab = Instantiate(newPoint, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
         pointPrefab.transform.parent = radar_points.transform;
         pointPrefab.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
         pointPrefab.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width * 0.03f, Screen.width * 0.03f);
@@ -394,8 +392,7 @@ public class MainController : MonoBehaviour {
         box.transform.localScale = new Vector3(10.0f, 10.0f, 10.0f);
         box.name = "box" + allBoxes.Count;
         allBoxes.Add(box);
-        Vector3 temp = new Vector3(0.0f, 0.0f, 0.0f);
-        GameObject point = Instantiate(newPoint, temp, Quaternion.identity);
+        GameObject point = Instantiate(newPoint, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
         point.transform.parent = radar_points.transform;
         point.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
         point.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width * 0.03f, Screen.width * 0.03f);
@@ -1159,7 +1156,7 @@ public class MainController : MonoBehaviour {
                 firePos.z = 8.0f;
                 firePos.y -= SFun.getSizeGameObject(barrel).x * 0.5f;
                 firePos = GetComponent<Camera>().ScreenToWorldPoint(firePos);
-                GameObject f = Instantiate(fire, firePos, new Quaternion());
+                Instantiate(fire, firePos, new Quaternion());
                 bulletsCount.GetComponent<Text>().text = bulletCount.ToString();
                 targetCircle.GetComponent<Image>().fillAmount = 0.0f;
                 Vector3 posB = mainCam.transform.position + mainCam.transform.forward * 10.0f + barrelTemp.transform.forward * 10.0f;

@@ -24,7 +24,7 @@ public class RepeatImage : MonoBehaviour {
 		GameObject go;
 		// Starts at 1 because tmp, parented after the loop, fills position 0.
 		for (int i = 1, l = (int)Mathf.Round(sprite.bounds.size.z) * 1000; i < l; i ++) {
-			go = (GameObject)Instantiate(tmp);
+			go = Instantiate(tmp);
 			go.transform.position = transform.position + new Vector3(0, 0, size.z) * i;
 			go.transform.parent = transform;
 		}

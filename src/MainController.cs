@@ -356,18 +356,18 @@ public class MainController : MonoBehaviour {
         pos.x += x + (allBarrels.Count * 10);
         pos.z += z + (allBarrels.Count * 10);
         pos.y += 5.0f;
-        GameObject point = Instantiate(newBarrel, pos, Quaternion.identity);
-        point.transform.parent = GetComponent<ScreenController>().gameScreen.transform;
-        point.transform.localScale = new Vector3(10.0f, 5.0f, 10.0f);
-        point.name = "barrrel" + allBarrels.Count;
-        allBarrels.Add(point);
-        GameObject pointPrefab = Instantiate(newPoint, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
-        pointPrefab.transform.parent = radar_points.transform;
-        pointPrefab.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
-        pointPrefab.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width * 0.03f, Screen.width * 0.03f);
-        pointPrefab.transform.SetSiblingIndex(0);
-        pointPrefab.GetComponent<Image>().sprite = points[2];
-        allPoints.Add(pointPrefab);
+        GameObject fuelBarrel = Instantiate(newBarrel, pos, Quaternion.identity);
+        fuelBarrel.transform.parent = GetComponent<ScreenController>().gameScreen.transform;
+        fuelBarrel.transform.localScale = new Vector3(10.0f, 5.0f, 10.0f);
+        fuelBarrel.name = "barrel" + allBarrels.Count;
+        allBarrels.Add(fuelBarrel);
+        GameObject point = Instantiate(newPoint, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
+        point.transform.parent = radar_points.transform;
+        point.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
+        point.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width * 0.03f, Screen.width * 0.03f);
+        point.transform.SetSiblingIndex(0);
+        point.GetComponent<Image>().sprite = points[2];
+        allPoints.Add(point);
         allTargets.Add(null);
         allBoxes.Add(null);
     }
@@ -1042,23 +1042,23 @@ public class MainController : MonoBehaviour {
     /// Maps a world offset to radar space. For example, a 500-unit offset with positionLimit 1000
     /// on a 300-wide radar gives x = 75, then -0.5, then an anchored position of -75.
     /// </summary>
-    private void setPoint(GameObject points, GameObject newpoint)
+    private void setPoint(GameObject radarPoint, GameObject item)
     {
-        RectTransform point = points.GetComponent<RectTransform>();
-        RectTransform canvasSize = radar.GetComponent<RectTransform>();
-        float y = (mainCam.transform.position.z - newpoint.transform.position.z) / positionLimit * canvasSize.rect.height / 2.0f;
-        float x = (mainCam.transform.position.x - newpoint.transform.position.x) / positionLimit * canvasSize.rect.width / 2.0f;
+        RectTransform point = radarPoint.GetComponent<RectTransform>();
+        RectTransform radarRect = radar.GetComponent<RectTransform>();
+        float y = (mainCam.transform.position.z - item.transform.position.z) / positionLimit * radarRect.rect.height / 2.0f;
+        float x = (mainCam.transform.position.x - item.transform.position.x) / positionLimit * radarRect.rect.width / 2.0f;
         // Keeps distant items at the radar's inner third, so far items sit at the edge rather than
         // off it.
-        x = Mathf.Clamp(x, -canvasSize.rect.width / 3.0f, canvasSize.rect.width / 3.0f);
-        y = Mathf.Clamp(y, -canvasSize.rect.height / 3.0f, canvasSize.rect.height / 3.0f);
+        x = Mathf.Clamp(x, -radarRect.rect.width / 3.0f, radarRect.rect.width / 3.0f);
+        y = Mathf.Clamp(y, -radarRect.rect.height / 3.0f, radarRect.rect.height / 3.0f);
         Vector2 pointPos = new Vector2(
-            -x / canvasSize.rect.width * 2.0f,
-            -y / canvasSize.rect.height * 2.0f);
+            -x / radarRect.rect.width * 2.0f,
+            -y / radarRect.rect.height * 2.0f);
         pointPos = pointPos.magnitude > 1 ? pointPos.normalized : pointPos;
         point.anchoredPosition = new Vector2(
-            pointPos.x * canvasSize.rect.width / 2.0f,
-            pointPos.y * canvasSize.rect.height / 2.0f);
+            pointPos.x * radarRect.rect.width / 2.0f,
+            pointPos.y * radarRect.rect.height / 2.0f);
     }
 
     /// <summary>
@@ -1162,14 +1162,14 @@ public class MainController : MonoBehaviour {
                 Vector3 posB = mainCam.transform.position + mainCam.transform.forward * 10.0f + barrelTemp.transform.forward * 10.0f;
 
                 posB.y = firePos.y;
-                GameObject point = Instantiate(newBullet, posB, newBullet.transform.rotation);
-                point.transform.parent = GetComponent<ScreenController>().gameScreen.transform;
-                point.transform.localScale = new Vector3(3.0f, 3.0f, 3.0f);
-                allBullets.Add(point);
+                GameObject bullet = Instantiate(newBullet, posB, newBullet.transform.rotation);
+                bullet.transform.parent = GetComponent<ScreenController>().gameScreen.transform;
+                bullet.transform.localScale = new Vector3(3.0f, 3.0f, 3.0f);
+                allBullets.Add(bullet);
                 // Direction is the camera's forward plus the barrel's forward, stored at fire time
                 // so each bullet keeps its own heading.
-                Vector3 target = mainCam.transform.forward + barrelTemp.transform.forward;
-                allBulletsTargetPos.Add(target);
+                Vector3 direction = mainCam.transform.forward + barrelTemp.transform.forward;
+                allBulletsTargetPos.Add(direction);
             }
         }
     }

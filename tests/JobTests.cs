@@ -44,10 +44,10 @@ public class JobTests
     {
         Scene s = Play.New();
         Assert.False(s.screens.startScreen.activeSelf);
-        Assert.Equal(new[] { 5, 5, 5, 1000 }, new[] { "target", "box", "barrrel", "object" }.Select(p => Count(s, p)));
+        Assert.Equal(new[] { 5, 5, 5, 1000 }, new[] { "target", "box", "barrel", "object" }.Select(p => Count(s, p)));
         Assert.Equal(15, Dots(s).Length);
         // Each spawn lies 200..1000 from the tank on x and on z, on either side, moved 10 further per earlier spawn.
-        Vector3[] offsets = s.screens.gameScreen.transform.GetComponentsInChildren<Transform>(false).Where(t => Regex.IsMatch(t.gameObject.name, @"^(target|box|barrrel)\d+$"))
+        Vector3[] offsets = s.screens.gameScreen.transform.GetComponentsInChildren<Transform>(false).Where(t => Regex.IsMatch(t.gameObject.name, @"^(target|box|barrel)\d+$"))
             .Select(t => t.position - s.mainCamera.transform.position - new Vector3(1, 0, 1) * 10 * int.Parse(Regex.Match(t.gameObject.name, @"\d+").Value)).ToArray();
         Assert.All(offsets, o => { Assert.InRange(Mathf.Abs(o.x), 200, 1000); Assert.InRange(Mathf.Abs(o.z), 200, 1000); });
         Assert.Contains(offsets, o => o.x < 0);
@@ -130,7 +130,7 @@ public class JobTests
     {
         Scene s = Play.New(hintsDone: true);
         GameObject.Find("box1").transform.position = new Vector3(0, 15, -5);
-        GameObject.Find("barrrel2").transform.position = new Vector3(30, 15, -5);
+        GameObject.Find("barrel2").transform.position = new Vector3(30, 15, -5);
         GameObject.Find("box4").transform.position = new Vector3(0, 15, 5);
         s.Frame();
         Assert.NotNull(GameObject.Find("box4"));
@@ -138,10 +138,10 @@ public class JobTests
         Assert.Null(GameObject.Find("box1"));
         Assert.NotNull(GameObject.Find("box15"));
         Assert.Equal(200, MainController.allFuel);
-        GameObject.Find("barrrel2").transform.position = new Vector3(20, 15, -5);
+        GameObject.Find("barrel2").transform.position = new Vector3(20, 15, -5);
         s.Frame();
         Assert.Equal(260, MainController.allFuel);
-        Assert.NotNull(GameObject.Find("barrrel16"));
+        Assert.NotNull(GameObject.Find("barrel16"));
     }
 
     [Fact]
@@ -216,7 +216,7 @@ public class JobTests
         Scene s = Play.New(hintsDone: true);
         s.Run("engine", "fire", "key W down", "wait 1", "key W up", "wait 2", "back");
         Assert.True(s.screens.startScreen.activeSelf);
-        Assert.Equal(0, Count(s, "target") + Count(s, "box") + Count(s, "barrrel") + Count(s, "object") + Dots(s).Length);
+        Assert.Equal(0, Count(s, "target") + Count(s, "box") + Count(s, "barrel") + Count(s, "object") + Dots(s).Length);
         Assert.Equal(new Vector3(0, 10, 0), s.mainCamera.transform.position);
         Assert.Equal("5", s.Text("bullets_count"));
         Assert.Equal(100, MainController.allFuel);

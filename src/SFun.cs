@@ -22,11 +22,11 @@ public class SFun
 	/// chain runs past the root.
 	/// </summary>
 	public static GameObject getParentGameObject(GameObject fromGameObject, int count) {
-	    Transform go = fromGameObject.transform.parent;
+	    Transform parent = fromGameObject.transform.parent;
 		for (int i = 0; i < count; i ++) {
-			go = go.transform.parent;
+			parent = parent.parent;
 		}
-		return go.gameObject;
+		return parent.gameObject;
 	}
 
 	/// <summary>
